@@ -102,8 +102,7 @@ public class SolverCCD
                 float stepDeg = Mathf.Clamp(angle * projected, -5f, 5f);
 
                 // Невеликий крок для точного врахування обмежень суглобу
-                float maxStep = WristMaxStepDegrees;
-                float smoothed = Mathf.Clamp(stepDeg, -maxStep, maxStep);
+                float smoothed = Mathf.Clamp(stepDeg, -WristMaxStepDegrees, WristMaxStepDegrees);
 
                 float currentVal = Joints[i].GetValue();
                 float proposedVal = currentVal + smoothed;
