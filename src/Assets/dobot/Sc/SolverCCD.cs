@@ -102,10 +102,10 @@ public class SolverCCD
                 float stepDeg = Mathf.Clamp(angle * projected, -5f, 5f);
 
                 // Невеликий крок для точного врахування обмежень суглобу
-                float smoothed = Mathf.Clamp(stepDeg, -WristMaxStepDegrees, WristMaxStepDegrees);
+                float clampedStep = Mathf.Clamp(stepDeg, -WristMaxStepDegrees, WristMaxStepDegrees);
 
                 float currentVal = Joints[i].GetValue();
-                float proposedVal = currentVal + smoothed;
+                float proposedVal = currentVal + clampedStep;
                 float lerped = Mathf.Lerp(currentVal, proposedVal, SmoothFactor);
                 lerped = Mathf.Clamp(lerped, Joints[i].MinLimit, Joints[i].MaxLimit);
 
